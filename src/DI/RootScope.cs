@@ -1,0 +1,27 @@
+using GameInputActions;
+using Unity.VisualScripting;
+using UnityEngine;
+using VContainer;
+using VContainer.Unity;
+
+namespace DI
+{
+    public class RootScope : LifetimeScope
+    {
+        protected override void Configure(IContainerBuilder builder)
+        {
+            // The input manager object is created in code and kept across scene loads, so one
+            // instance serves every scene.
+            var buffer = new GameObject("INPUT_MANAGER");
+            DontDestroyOnLoad(buffer);
+            var inputManager = buffer.AddComponent<InputManager>();
+            builder.RegisterComponent(inputManager);
+            // The scene doors prefab is loaded from Resources and must carry a SceneDoors
+            // component, or the registration below gets null.
+            var buffer2 = Object.Instantiate(Resources.Load("UI/SceneDoors"));
+            buffer2.name = "SCENE_DOORS";
+            DontDestroyOnLoad(buffer2);
+            builder.RegisterComponent(buffer2.GetComponent<SceneDoors>());
+        }
+    }
+}

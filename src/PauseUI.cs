@@ -1,3 +1,4 @@
+using CoreGame.Code.Configurations;
 using Cysharp.Threading.Tasks;
 using GameInputActions;
 using UnityEngine;

@@ -1,3 +1,4 @@
+using CoreGame.Code.Configurations;
 using UnityEngine;
 
 public class WinUI : MonoBehaviour

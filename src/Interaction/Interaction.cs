@@ -3,12 +3,6 @@ using UnityEngine;
 
 namespace Interaction
 {
-    enum Interaction
-    {
-        Reflect,
-        SumDirection
-    }
-
     /// <summary>
     /// Object that drifts, slows down over time and changes direction when it hits something other
     /// than the harpoon.

@@ -1,4 +1,5 @@
 using System;
+using CoreGame.Code.Configurations;
 using UnityEngine;
 using VContainer.Unity;
 using UnityEngine.SceneManagement;

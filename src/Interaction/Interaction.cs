@@ -41,8 +41,6 @@ namespace Interaction
                 _interaction = new SumDirectionInteraction();
             }
 
-            // _baseDirection starts at zero, so the first bounce gives zero velocity until
-            // something else sets a direction.
             _baseSpeed = _flySpeed;
         }
 
@@ -67,6 +65,9 @@ namespace Interaction
 
         private void FixedUpdate()
         {
+            // The direction the body moves in before this step, which a bounce turns.
+            _baseDirection = _rigidbody.linearVelocity;
+
             // Slowdown only runs while speed is above 0.05 and the body moves.
             if (_flySpeed > 0.05f && _rigidbody.linearVelocity != Vector2.zero)
             {

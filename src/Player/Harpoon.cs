@@ -61,6 +61,7 @@ namespace Player
 
             _spriteRenderer.enabled = false;
             gameObject.transform.position = _startTransform.position;
+            HartoonReset?.Invoke();
         }
 
         private void FixedUpdate()

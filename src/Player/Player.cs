@@ -55,7 +55,7 @@ namespace Player
         /// missing keys give a null sprite.
         /// </summary>
         [SerializeField]
-        Dictionary<int, Sprite> _hpToSprite;
+        Dictionary<int, Sprite> _hpToSprite = new Dictionary<int, Sprite>();
 
         int _health;
 

@@ -9,7 +9,7 @@ namespace CoreGame.Code
         private bool _isDeath;
         void Awake()
         {
-            _isDeath = true;
+            _isDeath = false;
         }
         /// <summary>
         /// Raises PlayerDeath only when a Player-tagged collider leaves, and only while _isDeath is

@@ -96,12 +96,15 @@ namespace Tests
         }
 
         [Fact]
-        public void Harpoon_ComesBackHiddenFromAWallAndSticksInAnInteractiveObject()
+        public void Harpoon_ComesBackHiddenFromAWallAndPastItsRangeAndSticksInAnInteractiveObject()
         {
             Type("load Level 1");
-            Hook(-6, 0);
-            Near(Vector2.zero, At("Harpoon"));
-            Assert.False(Find<SpriteRenderer>("Harpoon").enabled);
+            foreach (var (x, y) in new[] { (-6, 0), (-5, 5) })
+            {
+                Hook(x, y);
+                Near(Vector2.zero, At("Harpoon"));
+                Assert.False(Find<SpriteRenderer>("Harpoon").enabled);
+            }
             Hook(6, 0);
             Near(new Vector2(6, 0), At("Harpoon"));
             Assert.True(Find<SpriteRenderer>("Harpoon").enabled);
@@ -270,17 +273,6 @@ namespace Tests
             Find<Rigidbody2D>("Player").linearVelocity = new Vector2(-3, 0);
             Type("wait 1.5");
             Assert.Equal(4, health.GetValue(player));
-        }
-
-        [Fact]
-        public void Harpoon_PastItsRangeComesBackHiddenAndCanFireAgain()
-        {
-            Type("load Level 1");
-            Hook(-5, 5);
-            Near(Vector2.zero, At("Harpoon"));
-            Assert.False(Find<SpriteRenderer>("Harpoon").enabled);
-            Hook(6, 0);
-            Assert.True(Find<SpriteRenderer>("Harpoon").enabled);
         }
 
         [Fact]

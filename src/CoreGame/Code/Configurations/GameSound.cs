@@ -1,5 +1,3 @@
-using System.Runtime.CompilerServices;
-
 using UnityEngine;
 
 namespace CoreGame.Code.Configurations

@@ -1,5 +1,3 @@
-using System.Runtime.CompilerServices;
-
 using VContainer;
 using VContainer.Unity;
 

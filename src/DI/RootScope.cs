@@ -12,16 +12,16 @@ namespace DI
         {
             // The input manager object is created in code and kept across scene loads, so one
             // instance serves every scene.
-            var buffer = new GameObject("INPUT_MANAGER");
-            DontDestroyOnLoad(buffer);
-            var inputManager = buffer.AddComponent<InputManager>();
+            var inputManagerObject = new GameObject("INPUT_MANAGER");
+            DontDestroyOnLoad(inputManagerObject);
+            var inputManager = inputManagerObject.AddComponent<InputManager>();
             builder.RegisterComponent(inputManager);
             // The scene doors prefab is loaded from Resources and must carry a SceneDoors
             // component, or the registration below gets null.
-            var buffer2 = Object.Instantiate(Resources.Load("UI/SceneDoors"));
-            buffer2.name = "SCENE_DOORS";
-            DontDestroyOnLoad(buffer2);
-            builder.RegisterComponent(buffer2.GetComponent<SceneDoors>());
+            var sceneDoorsObject = Object.Instantiate(Resources.Load("UI/SceneDoors"));
+            sceneDoorsObject.name = "SCENE_DOORS";
+            DontDestroyOnLoad(sceneDoorsObject);
+            builder.RegisterComponent(sceneDoorsObject.GetComponent<SceneDoors>());
         }
     }
 }

@@ -37,7 +37,7 @@ public class TestingHarpoon : MonoBehaviour
 
     private void Awake()
     {
-        ResetHarpoonParametrs();
+        ResetHarpoonParameters();
         // Resolved in Awake because OnEnable subscribes to it right after; the scope must already
         // be built.
         _inputManager = _container.Container.Resolve<InputManager>();
@@ -71,7 +71,7 @@ public class TestingHarpoon : MonoBehaviour
         }
         else
         {
-            ResetHarpoonParametrs();
+            ResetHarpoonParameters();
         }
 
         _inShot = false;
@@ -110,15 +110,15 @@ public class TestingHarpoon : MonoBehaviour
         _inShot = true;
 
         Vector2 mouse = UnityEngine.InputSystem.Mouse.current.position.ReadValue();
-        Vector3 wordPosition = Camera.main.ScreenToWorldPoint(mouse);
-        Vector2 mousePosition = new Vector2(wordPosition.x, wordPosition.y);
+        Vector3 worldPosition = Camera.main.ScreenToWorldPoint(mouse);
+        Vector2 mousePosition = new Vector2(worldPosition.x, worldPosition.y);
 
         // Direction is taken from the hand, not from the harpoon, so a shot always starts aimed
         // from the player.
         _direction = (mousePosition - new Vector2(_hand.position.x, _hand.position.y)).normalized;
     }
 
-    private void ResetHarpoonParametrs()
+    private void ResetHarpoonParameters()
     {
         _interactionObject = null;
 
@@ -131,7 +131,7 @@ public class TestingHarpoon : MonoBehaviour
         // keeps flying.
         if(_interactionObject != null)
         {
-            ResetHarpoonParametrs();
+            ResetHarpoonParameters();
         }
     }
 }

@@ -14,7 +14,7 @@ public class TestingPlayer : MonoBehaviour
     [SerializeField]
     TestingHarpoon _harpoon;
 
-    bool _isAtract;
+    bool _isAttract;
 
     Transform _targetTransform;
 
@@ -31,13 +31,13 @@ public class TestingPlayer : MonoBehaviour
     private void OnCollisionEnter2D(Collision2D collision)
     {
         // Any contact stops the pull, including reaching the target.
-        _isAtract = false;
+        _isAttract = false;
     }
 
 
     private void FixedUpdate()
     {
-        if (_isAtract)
+        if (_isAttract)
         {
             Move();
         }
@@ -50,10 +50,10 @@ public class TestingPlayer : MonoBehaviour
         transform.position += (_targetTransform.position - transform.position).normalized * _attractSpeed;       
     }
 
-    private void Attract(Transform targetTransfrom)
+    private void Attract(Transform targetTransform)
     {
-        _isAtract = true;
+        _isAttract = true;
 
-        _targetTransform = targetTransfrom;
+        _targetTransform = targetTransform;
     }
 }

@@ -23,7 +23,7 @@ namespace GameInputActions
         public event System.Action AttractCanceledAction;
 
         public event System.Action StopPerformedAction;
-        public event System.Action StopCancelesAction;
+        public event System.Action StopCanceledAction;
         #endregion
 
         private void OnEnable()
@@ -70,6 +70,6 @@ namespace GameInputActions
         private void AttractCanceled(InputAction.CallbackContext context) { AttractCanceledAction?.Invoke(); }
 
         private void StopPerformed(InputAction.CallbackContext context) { StopPerformedAction?.Invoke(); }
-        private void StopCanceled(InputAction.CallbackContext context) { StopCancelesAction?.Invoke(); }
+        private void StopCanceled(InputAction.CallbackContext context) { StopCanceledAction?.Invoke(); }
     }
 }

@@ -22,7 +22,7 @@ namespace Interaction
         /// <summary>
         /// Static, so every interactive object shares this halving per collision.
         /// </summary>
-        static float _stopСoefficient = 0.5f;
+        static float _stopCoefficient = 0.5f;
         Vector2 _baseDirection;
         float _baseSpeed;
 
@@ -50,7 +50,7 @@ namespace Interaction
             {
                 
                 // Each hit halves speed, e.g. 0.1, 0.05, 0.025; below 0.005 it stops.
-                _flySpeed *= _stopСoefficient;
+                _flySpeed *= _stopCoefficient;
                 _rigidbody.linearVelocity = _interaction.InteractDirection(collision, _baseDirection).normalized * _flySpeed;
                 // The new velocity becomes the direction used for the next bounce.
                 _baseDirection = _rigidbody.linearVelocity;

@@ -9,10 +9,10 @@ namespace Player
     /// </summary>
     public class Harpoon : MonoBehaviour
     {
-        public delegate void CollisionWithObject(GameObject targgetObject);
+        public delegate void CollisionWithObject(GameObject targetObject);
 
         public event CollisionWithObject Collision;
-        public event System.Action HartoonReset;
+        public event System.Action HarpoonReset;
 
         [SerializeField]
         AudioSource _audioSource;
@@ -61,7 +61,7 @@ namespace Player
 
             _spriteRenderer.enabled = false;
             gameObject.transform.position = _startTransform.position;
-            HartoonReset?.Invoke();
+            HarpoonReset?.Invoke();
         }
 
         private void FixedUpdate()
@@ -80,7 +80,7 @@ namespace Player
                     _spriteRenderer.enabled = false;
                     gameObject.transform.position = _startTransform.position;
 
-                    HartoonReset?.Invoke();
+                    HarpoonReset?.Invoke();
                 }
             }
         }
@@ -108,8 +108,8 @@ namespace Player
         private void ShotDirection()
         {
             Vector2 mouse = Mouse.current.position.ReadValue();
-            Vector3 wordPosition = Camera.main.ScreenToWorldPoint(mouse);
-            Vector2 mousePosition = new Vector2(wordPosition.x, wordPosition.y);
+            Vector3 worldPosition = Camera.main.ScreenToWorldPoint(mouse);
+            Vector2 mousePosition = new Vector2(worldPosition.x, worldPosition.y);
 
             Vector3 direction = (mousePosition - new Vector2(transform.position.x, transform.position.y)).normalized;
 

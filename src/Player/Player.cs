@@ -61,7 +61,7 @@ namespace Player
 
         InputManager _inputManager;
 
-        GameObject _targgetObject;
+        GameObject _targetObject;
 
         bool _isShot;
         bool _isAttractPlayer;
@@ -103,7 +103,7 @@ namespace Player
         private void OnEnable()
         {
             _harpoon.Collision += HarpoonCollision;
-            _harpoon.HartoonReset += HarpoonReset;
+            _harpoon.HarpoonReset += HarpoonReset;
         }
 
         private void OnDisable()
@@ -114,12 +114,12 @@ namespace Player
             _inputManager.AttractCanceledAction -= AttractCanceled;
 
             _harpoon.Collision -= HarpoonCollision;
-            _harpoon.HartoonReset -= HarpoonReset;
+            _harpoon.HarpoonReset -= HarpoonReset;
         }
 
         private void OnCollisionEnter2D(Collision2D collision)
         {          
-            if((collision.gameObject).Equals(_targgetObject))
+            if((collision.gameObject).Equals(_targetObject))
             {
                 _isAttractPlayer = false;
 
@@ -194,7 +194,7 @@ namespace Player
 
             // The line is drawn only while something is hooked and no shot is flying; Harpoon
             // draws it itself during a shot.
-            if(_targgetObject == null && !_isShot)
+            if(_targetObject == null && !_isShot)
             {
                 _harpoon.DontDrawLine();
             }
@@ -245,7 +245,7 @@ namespace Player
 
         private async UniTask ObjectBoost()
         {
-            Vector3 normalizeVector = (transform.position - _targgetObject.transform.position).normalized;
+            Vector3 normalizeVector = (transform.position - _targetObject.transform.position).normalized;
             Vector2 direction = new Vector2(normalizeVector.x, normalizeVector.y).normalized;
             // Sets velocity rather than adding force, so the object moves at 1 + _attractBoost
             // units per second toward the player.
@@ -267,7 +267,7 @@ namespace Player
 
         private async UniTask PlayerBoost()
         {
-            Vector3 normalizeVector = (_targgetObject.transform.position - transform.position).normalized;
+            Vector3 normalizeVector = (_targetObject.transform.position - transform.position).normalized;
             Vector2 direction = new Vector2(normalizeVector.x, normalizeVector.y).normalized;
             // Velocity is set toward the target at 1 + _attractBoost, e.g. 1.5 with the default
             // boost.
@@ -282,7 +282,7 @@ namespace Player
         {           
             // Fires only when nothing is hooked and no shot flies; when hooked, a press pulls the
             // player unless the object is being pulled.
-            if (_targgetObject == null && !_isShot)
+            if (_targetObject == null && !_isShot)
             {
                 HarpoonReset();
                 _isShot = true;
@@ -290,7 +290,7 @@ namespace Player
                 _harpoon.Shot();
                 _harpoonSprite.enabled = true;
             }
-            else if(_targgetObject != null && !_isAttractObject)
+            else if(_targetObject != null && !_isAttractObject)
             {
                 AttractPlayerToObject();
             }
@@ -298,12 +298,12 @@ namespace Player
 
         private void ShotCanceled()
         {
-            if(_targgetObject != null)
+            if(_targetObject != null)
             {
                 HarpoonReset();
                 _isAttractPlayer = false;
                 _isAttractObject = false;
-                _targgetObject = null;
+                _targetObject = null;
             }
             // Always detaches the harpoon from the object it followed, even when nothing was
             // hooked.
@@ -314,7 +314,7 @@ namespace Player
         private void AttractPerformed()
         {
             // Pulling works only when the hooked object has an InteractiveObject.
-            _interactiveObject = _targgetObject?.GetComponent<InteractiveObject>();
+            _interactiveObject = _targetObject?.GetComponent<InteractiveObject>();
 
             if(_interactiveObject == null) { return; }
 
@@ -326,12 +326,12 @@ namespace Player
 
         private void AttractCanceled()
         {
-            if (_targgetObject != null)
+            if (_targetObject != null)
             {
                 HarpoonReset();
                 _isAttractPlayer = false;
                 _isAttractObject = false;
-                _targgetObject = null;
+                _targetObject = null;
             }
 
             _harpoon.transform.SetParent(null);
@@ -363,16 +363,16 @@ namespace Player
             _harpoonTransform.position = _harpoonStartPosition.position;
         }
 
-        private void HarpoonCollision(GameObject targgetObject)
+        private void HarpoonCollision(GameObject targetObject)
         {
             Debug.Log("Harpoon collision");
 
-            _targgetObject = targgetObject;
+            _targetObject = targetObject;
             _isShot = false;
             
             // Harpoon raises this only for interactive objects, so this branch resets for other
             // tags.
-            if (targgetObject.tag != "InteractiveObject")
+            if (targetObject.tag != "InteractiveObject")
             {              
                 HarpoonReset();
             }

@@ -15,7 +15,7 @@ public class PauseUI : MonoBehaviour
 
     InputManager _inputManager;
 
-    Object _settings;
+    GameObject _settings;
 
     [Inject]
     void Init(InputManager inputManager)
@@ -61,13 +61,13 @@ public class PauseUI : MonoBehaviour
         if(_settings == null)
         {
             // The prefab path must exist under a Resources folder.
-            _settings = Instantiate(Resources.Load("UI/Settings/Settings"));
-            ((GameObject)_settings).SetActive(true);
+            _settings = (GameObject)Instantiate(Resources.Load("UI/Settings/Settings"));
+            _settings.SetActive(true);
         }
         else
         {
-            if(!((GameObject)_settings).activeSelf)
-            ((GameObject)_settings).SetActive(true);
+            if(!_settings.activeSelf)
+            _settings.SetActive(true);
         }
     }
 

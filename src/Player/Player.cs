@@ -119,7 +119,7 @@ namespace Player
 
         private void OnCollisionEnter2D(Collision2D collision)
         {          
-            if((collision.gameObject).Equals(_targetObject))
+            if(collision.gameObject.Equals(_targetObject))
             {
                 _isAttractPlayer = false;
 

@@ -1,5 +1,6 @@
-using UnityEngine;
+using Cysharp.Threading.Tasks;
 
+using UnityEngine;
 
 namespace Interaction
 {
@@ -28,7 +29,7 @@ namespace Interaction
 
         public Vector2 Direction => _baseDirection;
 
-        private Cysharp.Threading.Tasks.UniTask _stopTask;
+        private UniTask _stopTask;
 
         private void Awake()
         {
@@ -77,15 +78,15 @@ namespace Interaction
 
         private void StopInMove()
         {
-            if (_stopTask.Status == Cysharp.Threading.Tasks.UniTaskStatus.Succeeded)
+            if (_stopTask.Status == UniTaskStatus.Succeeded)
             {
                 _stopTask = Stopping();
             }
         }
 
-        private async Cysharp.Threading.Tasks.UniTask Stopping()
+        private async UniTask Stopping()
         {
-            await Cysharp.Threading.Tasks.UniTask.Delay(1000);
+            await UniTask.Delay(1000);
 
             if (_rigidbody != null)
             {
@@ -122,7 +123,7 @@ namespace Interaction
                 if (interactiveObject != null) 
                 {
                     // Adds both objects' directions, so equal and opposite directions give zero.
-                    return (interactiveObject.Direction + objectDirection);
+                    return interactiveObject.Direction + objectDirection;
                 }
                 else
                 {
